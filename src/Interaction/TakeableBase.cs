@@ -38,6 +38,16 @@ namespace Brisatix.Interaction
 
         private Coroutine hideCoroutine;
 
+        private void OnValidate()
+        {
+            // The editor calls this when the component is added to the prefab; copies made by
+            // Instantiate keep the id.
+            if (string.IsNullOrEmpty(itemId))
+            {
+                itemId = System.Guid.NewGuid().ToString();
+            }
+        }
+
         public void Take(GameObject interactor)
         {
             if (hideCoroutine != null)

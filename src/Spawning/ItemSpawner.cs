@@ -80,10 +80,11 @@ namespace Brisatix.Spawning
             int index = 0;
 
             // 1) Quest-Item zuerst, garantiert genau einmal an einem zufälligen freien SpawnPoint
-            SpawnItemAt(shuffled[index], questItemPrefab);
-            // The index advances even when the quest prefab is null, so shuffled[0] then stays
-            // empty.
-            index++;
+            if (questItemPrefab != null)
+            {
+                SpawnItemAt(shuffled[index], questItemPrefab);
+                index++;
+            }
 
             foreach(var i in uniqueItems)
             {

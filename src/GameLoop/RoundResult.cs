@@ -1,0 +1,11 @@
+/*
+ * How a round ended.
+ */
+namespace Brisatix.GameLoop
+{
+    public enum RoundResult
+    {
+        Won,
+        Lost
+    }
+}
