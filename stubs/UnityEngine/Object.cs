@@ -297,8 +297,6 @@ namespace UnityEngine
                 gameObject.Refresh();
             }
         }
-
-        public bool isActiveAndEnabled => running;
     }
 
     public class MonoBehaviour : Behaviour
