@@ -86,7 +86,7 @@ namespace Brisatix.Spawning
                 index++;
             }
 
-            foreach(var i in uniqueItems)
+            foreach(var uniqueItemPrefab in uniqueItems)
             {
                 // Unique items that no longer fit are skipped, not placed later.
                 if(index >= totalToSpawn)
@@ -94,7 +94,7 @@ namespace Brisatix.Spawning
                     break;
                 }
 
-                SpawnItemAt(shuffled[index], i);
+                SpawnItemAt(shuffled[index], uniqueItemPrefab);
                 index++;
             }
 
@@ -116,8 +116,7 @@ namespace Brisatix.Spawning
             // it.
             TakeableBase instance = Instantiate(prefab, spawnPoint.transform);
 
-            Vector3 finalLocalPos = instance.SpawnOffsetPosition;
-            instance.transform.localPosition = finalLocalPos;
+            instance.transform.localPosition = instance.SpawnOffsetPosition;
 
             // The prefab's Euler offset is applied in the point's frame. Multiplying by the random
             // rotation on the left turns the result about world up, by -15 to +15 degrees with the
