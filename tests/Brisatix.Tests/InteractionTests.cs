@@ -144,7 +144,7 @@ namespace Brisatix.Tests
         [Fact]
         public void TakeAnnouncesOnceRunsTheEffectAndHidesAfterTheDelay()
         {
-            var coin = (TakeableItem)UnityEngine.Object.Instantiate(scene.Coin, null);
+            var coin = UnityEngine.Object.Instantiate(scene.Coin, null);
             EngineHost.SetField(coin, "hideDelay", 0.25f);
             int effects = 0, announced = 0;
             coin.OnTakeEvent.AddListener(() => effects++);
